@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using KGdPemveBD;
@@ -63,6 +64,29 @@ public class KGdPemveTests : IClassFixture<Servidor>
         string error;
         Assert.Equal(1, k.ProgramLogin(new object[] { " " }, out datos, out error));
         Assert.Equal("Falta el usuario", error);
+
+        // Un servidor que no responde a tiempo: se detiene en la línea que escribe por cada llamada
+        // y el canal espera 2 s.
+        var salida = Console.Out;
+        var detenido = new SalidaDetenida();
+        Console.SetOut(detenido);
+        ((IContextChannel)typeof(KGdPemve).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(k)).OperationTimeout = TimeSpan.FromSeconds(2);
+        try
+        {
+            Assert.NotEqual(0, k.ProgramLogin(new object[] { "luis" }, out datos, out error));
+            Assert.NotEmpty(error);
+        }
+        finally
+        {
+            detenido.Continuar.Set();
+            Console.SetOut(salida);
+        }
+    }
+
+    class SalidaDetenida : System.IO.StringWriter
+    {
+        public readonly System.Threading.ManualResetEvent Continuar = new System.Threading.ManualResetEvent(false);
+        public override void WriteLine(string value) { Continuar.WaitOne(); }
     }
 
     [Fact]

@@ -294,7 +294,7 @@ namespace KGdPemveBD
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return -1;
             }
             catch (Exception ex)
             {
