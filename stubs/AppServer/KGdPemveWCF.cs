@@ -22,7 +22,7 @@ namespace AppServer
         public static ServiceHost Open(string valueA, string valueB)
         {
             var host = new ServiceHost(typeof(KGdPemveWCF));
-            host.AddServiceEndpoint(typeof(IKGdPemveWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://" + valueA + "/" + valueB);
+            host.AddServiceEndpoint(typeof(IKGdPemveWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://" + valueA + "/" + valueB);
             host.Open();
             return host;
         }

@@ -11,7 +11,7 @@ namespace KactusDiscovery
 
         public ServiceWrapper(string valueA, string valueB)
         {
-            factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
+            factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport),
                 new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
         }
 
