@@ -53,7 +53,7 @@ namespace KGdPemveBD
             {
                 throw new COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException ex)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 retorno = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -96,7 +96,7 @@ namespace KGdPemveBD
 
                 throw new COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException ex)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 retorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref str, ref  OwnerData);
@@ -130,17 +130,17 @@ namespace KGdPemveBD
 
             try
             {
-                return com.AS_DataRequest(ProviderName, Dat); ;
+                return com.AS_DataRequest(ProviderName, Dat);
             }
             catch (System.ServiceModel.FaultException ex)
             {
 
                 throw new COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException ex)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, Dat); ;
+                return com.AS_DataRequest(ProviderName, Dat);
             }
             catch (TimeoutException ex)
             {
@@ -163,7 +163,7 @@ namespace KGdPemveBD
 
                 throw new COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException ex)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetProviderNames();
@@ -190,7 +190,7 @@ namespace KGdPemveBD
 
                 throw new COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException ex)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetParams(ProviderName, ref OwnerData);
@@ -217,7 +217,7 @@ namespace KGdPemveBD
 
                 throw new COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException ex)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
