@@ -267,10 +267,9 @@ namespace KGdPemveBD
             try
             {
                 g_data_in = p_data_in;
-                object[] data_in = (object[])p_data_in;
                object[] data_out;
 
-                retorno = com.ProgramLogin(data_in, out data_out, out p_txtError);
+                retorno = com.ProgramLogin((object[])p_data_in, out data_out, out p_txtError);
                 p_data_out = data_out;
 
                 return retorno;
@@ -397,10 +396,8 @@ namespace KGdPemveBD
         {
             try
             {
-                object[] pDatIn = (object[])pArrPrograma;
-
                 object[] Data_Out;
-                com.BuscarPathProgramaArreglo(pDatIn, pStParams, pStTipUsua, pStCodUsua, out Data_Out);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out Data_Out);
                 pDataOUT = Data_Out;
             }
             catch (System.ServiceModel.FaultException ex)
@@ -426,10 +423,7 @@ namespace KGdPemveBD
         {
             try
             {
-                object[] pDataInt = (object[])pDataIN;
-
-                int pdataOut = com.GenerarRMT(pDataInt);
-                return pdataOut;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -457,8 +451,7 @@ namespace KGdPemveBD
         {
             try
             {
-                object[] Datos = (object[])pDataIN;
-                com.AsignaEmpresa(Datos);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -483,11 +476,9 @@ namespace KGdPemveBD
         {
             try
             {
-                object[] Data_In = (object[])pDataIN;
-
                 object[] data_out;
 
-                int retorno = com.EjecutarSQL(Data_In, out data_out, out pStError);
+                int retorno = com.EjecutarSQL((object[])pDataIN, out data_out, out pStError);
                 pDataOUT = data_out;
 
                 return retorno;
