@@ -74,20 +74,20 @@ namespace KGdPemveBD
         {
             if (CommandText == null) CommandText = "";
             if (Params is DBNull) Params = "";
-            object[] str;
+            object[] arrParams;
             if ((Params is Object[]) && (!(Params is DBNull)))
             {
-                str = (object[])Params;
+                arrParams = (object[])Params;
             }
             else
             {
-                str = new object[1];
-                str[0] = Params;
+                arrParams = new object[1];
+                arrParams[0] = Params;
             }
             object retorno;
             try
             {
-                retorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref str, ref  OwnerData);
+                retorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref  OwnerData);
                 Params = "";
                 return retorno;
             }
@@ -99,7 +99,7 @@ namespace KGdPemveBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                retorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref str, ref  OwnerData);
+                retorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref  OwnerData);
                 Params = "";
                 return retorno;
             }
